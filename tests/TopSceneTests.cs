@@ -52,9 +52,9 @@ namespace Tests
             Assert.Equal("ArtWork", Cursor);
             Input("hold Ui 0 -1 0.45");
             Assert.Equal("Language", Cursor);
-            Input("hold Ui 0 -1 2");
+            Input("hold Ui 0 -1 0.75");
             Assert.Equal("Quit", Cursor);
-            Input("hold Ui 0 1 2");
+            Input("hold Ui 0 1 0.75");
             Assert.Equal("ArtWork", Cursor);
         }
 
