@@ -57,7 +57,7 @@ namespace Example
             {
                 ["scene"] = World.SceneName,
                 ["screen mode"] = Screen.fullScreenMode.ToString(),
-                ["guide alpha"] = World.Find("InputGuide").GetComponent<CanvasGroup>().alpha.ToString("0.00"),
+                ["guide alpha"] = World.GuideAlpha.ToString("0.00"),
                 ["dialog"] = SingletonMonoBehaviour<CommonDialogManager>.Instance.OpenDialogType?.ToString() ?? "none",
                 ["back-to-top button"] = Shown("BackToTopButton"),
                 ["pagination mouse UI"] = Shown("PaginationMouseUI"),

@@ -262,6 +262,9 @@ namespace Example
             for (var frame = 0; frame < Math.Round(seconds / FrameTime); frame++) EngineHost.Step(FrameTime);
         }
 
+        /// <summary>How far the input guide has faded in.</summary>
+        public static float GuideAlpha => Find("InputGuide").GetComponent<CanvasGroup>().alpha;
+
         /// <summary>A GameObject by name, shown or hidden.</summary>
         public static GameObject Find(string name) => Object.FindObjectsOfType<GameObject>(true).FirstOrDefault(g => g.name == name);
 

@@ -14,8 +14,6 @@ namespace Tests
 
         private static string Page => Find("ArtImage").GetComponent<Image>().sprite.name;
 
-        private static float GuideAlpha => Find("InputGuide").GetComponent<CanvasGroup>().alpha;
-
         [Fact]
         public void OpeningRestoresTheSavedPageInTheLanguageAndUsesTheSceneGuideFadeTimes()
         {

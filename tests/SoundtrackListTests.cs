@@ -58,7 +58,7 @@ namespace Tests
             Assert.Equal(new[] { "play info shown" }, Said("MouseUpdate"));
             Assert.Equal(new[] { "scroll 120" }, Said("ScrollWheel 0 120"));
             Assert.Equal(new[] { "play info shown" }, Said("Any", "wait 0.25"));
-            Assert.True(Find("InputGuide").GetComponent<CanvasGroup>().alpha > 0);
+            Assert.True(GuideAlpha > 0);
             Input("Cancel");
             Assert.Equal("Top", SceneName);
             Assert.Empty(Said("Submit"));

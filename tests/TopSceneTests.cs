@@ -31,7 +31,7 @@ namespace Tests
             Assert.False(Shown("BackToTopButton"));
             Assert.False(Shown("PaginationMouseUI"));
             Wait(0.25f);
-            Assert.True(Find("InputGuide").GetComponent<CanvasGroup>().alpha > 0);
+            Assert.True(GuideAlpha > 0);
             Assert.True(Shown("Quit"));
             Assert.True(Shown("ScreenMode"));
             Assert.Equal("FullScreenModeButton", SpriteOf("ScreenMode"));
