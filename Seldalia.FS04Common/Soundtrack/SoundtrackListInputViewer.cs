@@ -58,19 +58,19 @@ namespace Seldalia.FS04Common.Soundtrack
                     new UserInputAction(
                         UserInputKey.Vertical,
                         UserInputActionMap.Navigate,
-                        (Action<InputAction.CallbackContext>)PressDpad,
-                        (Action<Vector2>)PressDpad,
+                        PressDpad,
+                        PressDpad,
                         ActionType.Performed
                     ),
                     new UserInputAction(
                         UserInputActionMap.Navigate,
-                        x =>
+                        context =>
                         {
                             // Releasing the dpad on cancel ends long-hold repetition, whichever
                             // callback form delivered the input.
                             ReleaseDpad();
                         },
-                        y =>
+                        dpadValue =>
                         {
                             ReleaseDpad();
                         },
@@ -93,8 +93,8 @@ namespace Seldalia.FS04Common.Soundtrack
                     new UserInputAction(
                         UserInputKey.Horizontal,
                         UserInputActionMap.Navigate,
-                        x => { },
-                        y => { },
+                        context => { },
+                        dpadValue => { },
                         ActionType.Started
                     ),
                     new UserInputAction(
@@ -248,16 +248,16 @@ namespace Seldalia.FS04Common.Soundtrack
             var dpadValueY = CurrentInputDpadValue.y;
             // Index 0 is the top of the list, and a positive y value means up. At that point
             // repeating up has nowhere to go.
-            var isMaxSoundtrackAndPressUp =
+            var isMinSoundtrackAndPressUp =
                 Singleton<FS04RuntimeDataManager>.Instance.CurrentSelectedSoundtrackIndex == 0 &&
                 dpadValueY > 0;
 
             // At the last index, a negative y value (down) would go past the end of the list.
-            var isMinSoundtrackAndPressDown =
+            var isMaxSoundtrackAndPressDown =
                 IsSelectedMaxSoundtrackIndexAction() &&
                 dpadValueY < 0;
 
-            return !(isMaxSoundtrackAndPressUp || isMinSoundtrackAndPressDown);
+            return !(isMinSoundtrackAndPressUp || isMaxSoundtrackAndPressDown);
         }
 
         /// <summary>
@@ -355,9 +355,7 @@ namespace Seldalia.FS04Common.Soundtrack
         private void ScrollList(InputAction.CallbackContext context)
         {
             // Only the vertical wheel value is passed on, so horizontal scrolling is ignored.
-            var scrollWheelValue = context.ReadValue<Vector2>();
-            var scrollWheelValueY = scrollWheelValue.y;
-            ScrollAction(scrollWheelValueY);
+            ScrollAction(context.ReadValue<Vector2>().y);
         }
 
         /// <summary>
