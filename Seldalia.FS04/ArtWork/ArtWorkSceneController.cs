@@ -32,8 +32,7 @@ namespace Seldalia.FS04.ArtWork
         [SerializeField] private float guideFadeOutTime;
 
         /// <summary>
-        /// Each new array holds new UserInputAction objects, so no instance is shared between
-        /// reads.
+        /// 入力キーのシーン名を取得
         /// </summary>
         public override string GetInputKeySceneName()
         {
